@@ -1,5 +1,5 @@
-// Does Unity's part: builds the bar scene and its assets as the editor would leave them, runs the frames
-// and turns typed commands into the player's mouse and keyboard, printing what the screen shows.
+// Does Unity's part: builds the bar scene and its assets as the editor would, runs the frames and turns
+// typed commands into the player's mouse and keyboard, printing what the screen shows.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -77,9 +77,7 @@ public static class Bar
         _icon = Add<RectTransform>("icon");
         _icon.gameObject.AddComponent<Image>();
         _slider = Add<RectTransform>("slider");
-        var volume = panel.AddComponent<Volume>();
-        volume.profile = new VolumeProfile();
-        Fill(panel.AddComponent<InteractionDialogue>(), "_rectTransform", _panel, "_icon", _icon, "_slider", _slider, "_text", _sentence, "_volume", volume);
+        Fill(panel.AddComponent<InteractionDialogue>(), "_rectTransform", _panel, "_icon", _icon, "_slider", _slider, "_text", _sentence, "_volume", panel.AddComponent<Volume>());
 
         _camera = Add<RectTransform>("camera");
         _left = Add<CameraBorder>("left border");
@@ -114,7 +112,7 @@ public static class Bar
     private static List<DialogueLineInfo> Lines(string lines) =>
         lines.Split('|').Select(line => new DialogueLineInfo(line.TrimStart('>'), line.StartsWith('>'))).ToList();
 
-    // What the editor does with serialized fields: pairs of a field's name and its value.
+    // Serialized fields, as the editor fills them: pairs of name and value.
     public static void Fill(object target, params object[] fieldsAndValues)
     {
         for (int i = 0; i < fieldsAndValues.Length; i += 2)

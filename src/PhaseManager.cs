@@ -67,13 +67,11 @@ public class PhaseManager : MonoBehaviour
 
         _phaseOneTimeLeft -= Time.deltaTime;
 
-        if (_phaseOneTimeLeft > 0)
+        if (_phaseOneTimeLeft <= 0)
         {
-            return;
+            _phase = Phase.ConversationBeforeItem;
+            OnPhaseOneEnd.Invoke();
         }
-
-        _phase = Phase.ConversationBeforeItem;
-        OnPhaseOneEnd.Invoke();
     }
 
     public void StartNextPhase()

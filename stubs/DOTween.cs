@@ -1,4 +1,4 @@
-// Stand-in for DOTween: the tweens that the game's scripts start, run linearly over the frames that Engine.Frame is given.
+// Stand-in for DOTween: the tweens the game's scripts start, run linearly over Engine.Frame's frames.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +36,7 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        internal static readonly List<Tween> tweens = new List<Tween>();
+        internal static readonly List<Tween> tweens = new();
 
         public static void Kill(object target, bool complete = false)
         {
@@ -76,7 +76,7 @@ namespace DG.Tweening
         public static Tweener<float> DOFade(this CanvasGroup target, float endValue, float duration) =>
             DOTween.To(() => target.alpha, alpha => target.alpha = alpha, endValue, duration, Lerp);
 
-        // Types the text out: the first characters of the end value over the rest of the start value.
+        // Types the end value out over the start value.
         public static Tweener<string> DOText(this Text target, string endValue, float duration, bool richTextEnabled = true) =>
             DOTween.To(() => target.text, text => target.text = text, endValue, duration, (from, to, progress) =>
             {

@@ -37,7 +37,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.tweens.Clear();
         }
 
-        // Lifecycle methods, public or private, declared on the class or a base class.
+        // Lifecycle methods, public or private, of the class or a base class.
         internal static void Call(object target, string method)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
@@ -64,8 +64,8 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal static readonly List<GameObject> all = new List<GameObject>();
-        internal readonly List<Component> components = new List<Component>();
+        internal static readonly List<GameObject> all = new();
+        internal readonly List<Component> components = new();
         internal bool keep;
         public bool activeSelf { get; private set; } = true;
 
@@ -137,20 +137,20 @@ namespace UnityEngine
 
     public record struct Vector2(float x, float y)
     {
-        public static Vector2 right => new Vector2(1, 0);
-        public static Vector2 left => new Vector2(-1, 0);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 right => new(1, 0);
+        public static Vector2 left => new(-1, 0);
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
+        public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => a * d;
     }
 
     public record struct Vector3(float x, float y, float z)
     {
-        public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
-        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static Vector3 right => new(1, 0, 0);
+        public static Vector3 down => new(0, -1, 0);
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+        public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
     }
 
     public record struct Color(float r, float g, float b, float a);
@@ -169,13 +169,13 @@ namespace UnityEngine
     public static class Time { public static float deltaTime { get; internal set; } }
     public static class Input { public static bool GetMouseButtonDown(int button) => button == 0 && Engine.clicked; }
 
-    // Kept in a file in the working folder, so that a later start of the game sees them.
+    // Kept in a file, so that a later start of the game sees them.
     public static class PlayerPrefs
     {
         private const string Path = "PlayerPrefs.txt";
 
         private static Dictionary<string, string> Load() =>
-            File.Exists(Path) ? File.ReadAllLines(Path).Select(line => line.Split('=', 2)).ToDictionary(pair => pair[0], pair => pair[1]) : new Dictionary<string, string>();
+            File.Exists(Path) ? File.ReadAllLines(Path).Select(line => line.Split('=', 2)).ToDictionary(pair => pair[0], pair => pair[1]) : new();
         public static string GetString(string key) => Load().GetValueOrDefault(key, "");
         public static int GetInt(string key, int defaultValue) => int.Parse(Load().GetValueOrDefault(key, defaultValue.ToString()));
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
@@ -202,7 +202,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        private readonly List<UnityAction> _calls = new List<UnityAction>();
+        private readonly List<UnityAction> _calls = new();
         public void AddListener(UnityAction call) => _calls.Add(call);
         public void RemoveListener(UnityAction call) => _calls.Remove(call);
         public void Invoke() { foreach (var call in _calls.ToList()) call(); }
@@ -249,7 +249,7 @@ namespace UnityEngine.Rendering
 
     public class VolumeProfile : ScriptableObject
     {
-        public List<VolumeComponent> components = new List<VolumeComponent>();
+        public List<VolumeComponent> components = new();
 
         public bool TryGet<T>(out T component) where T : VolumeComponent
         {
@@ -258,7 +258,7 @@ namespace UnityEngine.Rendering
         }
     }
 
-    public class Volume : MonoBehaviour { public VolumeProfile profile; }
+    public class Volume : MonoBehaviour { public VolumeProfile profile = new(); }
 }
 
 namespace UnityEngine.Rendering.Universal
@@ -281,7 +281,7 @@ namespace TMPro
 
         public TMP_TextInfo textInfo => new TMP_TextInfo
         {
-            characterInfo = text.Select((_, i) => new TMP_CharacterInfo { bottomRight = new Vector3((i + 1) * 10, 0, 0) }).ToArray()
+            characterInfo = text.Select((_, i) => new TMP_CharacterInfo { bottomRight = new((i + 1) * 10, 0, 0) }).ToArray()
         };
     }
 }

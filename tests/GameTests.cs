@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Each test plays the example's bar with the player's commands and reads the screen.
-// The game keeps static state (singletons, PlayerPrefs): the tests stay in this one class, run one at a time.
+// One class, so that the tests, which share the game's statics, run one at a time.
 public class GameTests
 {
     // A start of the program, a first play or a later one of Ann's.
@@ -96,9 +96,7 @@ public class GameTests
     public void APlacedItemSitsOnTheBlankAndTheSliderEndHandsItOver()
     {
         Launch(firstPlay: false);
-        Talk(1);
-        Do("item lemon");
-        Do("wait 5.1");
+        Do("click", "click", "item lemon", "wait 5.1");
         Assert.Contains("sentence: Bring me [     ] for that. (10.0 s left)", Talk(2));
         Assert.Contains(", lemon at x 126", Do("item lemon"));
         Assert.Contains(", coin at x 126", Do("item coin"));
