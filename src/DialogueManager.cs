@@ -66,7 +66,7 @@ public class DialogueManager : MonoBehaviour
 
     public void EndingConversation()
     {
-        _currentConverstion = _currentDialogueConfig.GetEndingConversation(PhaseManager.Singleton.LastItemMatchState, PhaseManager.Singleton.CurrentRun == 1, PhaseManager.Singleton.CurrentRun == 6);
+        _currentConverstion = _currentDialogueConfig.GetEndingConversation(PhaseManager.Singleton.LastItemMatchState, PhaseManager.Singleton.CurrentRun == 1, PhaseManager.Singleton.CurrentRun == PhaseManager.LastRun);
 
         CheckIfEndOrNextDialogue();
     }

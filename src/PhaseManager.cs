@@ -22,7 +22,7 @@ public class PhaseManager : MonoBehaviour
         EndingConversation
     }
 
-    private const int LastRun = 6;
+    public const int LastRun = 6;
 
     public static PhaseManager Singleton;
 
